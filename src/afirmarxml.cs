@@ -29,18 +29,38 @@ namespace GeneXus.Programs
 		{
 		}
 
-		public void execute( )
+		public static int Main( string[] args )
 		{
-			initialize();
-			executePrivate();
+			new afirmarxml().execute( System.IO.File.ReadAllText(args[0]), out string XMLFirmado, out bool error, out string FEError);
+			if ( error )
+			{
+				Console.Error.WriteLine(FEError);
+				return 1;
+			}
+			Console.WriteLine(XMLFirmado);
+			return 0;
 		}
 
-		public void executeSubmit( )
+		public void execute( string aP0_Xml ,
+		                     out string aP1_XMLFirmado ,
+		                     out bool aP2_error ,
+		                     out string aP3_FEError )
+		{
+			initialize();
+			AV14Xml = aP0_Xml;
+			executePrivate();
+			aP1_XMLFirmado = AV15XMLFirmado;
+			aP2_error = AV10error;
+			aP3_FEError = AV11FEError;
+		}
+
+		public void executeSubmit( string aP0_Xml )
 		{
 			afirmarxml objafirmarxml;
 			objafirmarxml = new afirmarxml();
 			objafirmarxml.context.SetSubmitInitialConfig(context);
 			objafirmarxml.initialize();
+			objafirmarxml.AV14Xml = aP0_Xml;
 			// The work runs on a separate instance with its own context, on a thread-pool thread.
 			System.Threading.ThreadPool.QueueUserWorkItem( new System.Threading.WaitCallback(executePrivateCatch), objafirmarxml);
 		}
@@ -92,6 +112,7 @@ namespace GeneXus.Programs
 						x509Store.Close();
 					}
 				}
+				AV16anyobject = certificado1;
 				AV15XMLFirmado = AV8CryptoUtils.signxml1( AV14Xml, "CFE", AV16anyobject, false);
 				// Signing failures reported through Errmsg, not as exceptions, also set the error
 				// flag.

@@ -1,0 +1,42 @@
+using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Xml;
+using System.Xml;
+using GeneXus.Application;
+using GeneXus.Programs;
+using Xunit;
+
+public class Tests
+{
+	const string Cfe = "<CFE><Dato>1</Dato></CFE>";
+
+	[Fact]
+	public void ProcedureReportsMissingCertificate()
+	{
+		new afirmarxml(new GxContext()).execute("<CFE>\r\n</CFE>", out string signedXml, out bool error, out string message);
+		Assert.True(error);
+		Assert.Equal("", signedXml);
+		Assert.NotEqual("", message);
+	}
+
+	[Fact]
+	public void SignsWithCertificate()
+	{
+		var cert = new X509Certificate2("cert.pfx", "test");
+		var crypto = new SdtCryptoUtils(new GxContext()) { gxTpr_Includebase64cert = true };
+		var doc = new XmlDocument();
+		doc.LoadXml(crypto.signxml1(Cfe, "CFE", cert, false));
+		Assert.Equal("", crypto.gxTpr_Errmsg);
+		var signed = new SignedXml(doc);
+		signed.LoadXml((XmlElement)doc.DocumentElement.LastChild);
+		Assert.True(signed.CheckSignature(cert, true));
+		Assert.Equal(System.Convert.ToBase64String(cert.RawData), doc.GetElementsByTagName("X509Certificate", SignedXml.XmlDsigNamespaceUrl)[0].InnerText);
+	}
+
+	[Fact]
+	public void NullCertificateFails()
+	{
+		var crypto = new SdtCryptoUtils(new GxContext());
+		Assert.Equal("", crypto.signxml1(Cfe, "CFE", null, false));
+		Assert.NotEqual("", crypto.gxTpr_Errmsg);
+	}
+}
