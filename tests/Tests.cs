@@ -33,10 +33,18 @@ public class Tests
 	}
 
 	[Fact]
-	public void NullCertificateFails()
+	public void LeavesCertificateOutUnlessAsked()
+	{
+		Assert.DoesNotContain("X509Data", new SdtCryptoUtils(new GxContext()).signxml1(Cfe, "CFE", new X509Certificate2("cert.pfx", "test"), false));
+	}
+
+	[Theory]
+	[InlineData(false, "CFE")]
+	[InlineData(true, "Missing")]
+	public void FailuresReturnEmpty(bool withCertificate, string tag)
 	{
 		var crypto = new SdtCryptoUtils(new GxContext());
-		Assert.Equal("", crypto.signxml1(Cfe, "CFE", null, false));
+		Assert.Equal("", crypto.signxml1(Cfe, tag, withCertificate ? new X509Certificate2("cert.pfx", "test") : null, false));
 		Assert.NotEqual("", crypto.gxTpr_Errmsg);
 	}
 }
