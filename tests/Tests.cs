@@ -8,6 +8,7 @@ using Xunit;
 public class Tests
 {
 	const string Cfe = "<CFE><Dato>1</Dato></CFE>";
+	static readonly X509Certificate2 Cert = new X509Certificate2("cert.pfx", "test");
 
 	[Fact]
 	public void ProcedureReportsMissingCertificate()
@@ -21,21 +22,20 @@ public class Tests
 	[Fact]
 	public void SignsWithCertificate()
 	{
-		var cert = new X509Certificate2("cert.pfx", "test");
 		var crypto = new SdtCryptoUtils(new GxContext()) { gxTpr_Includebase64cert = true };
 		var doc = new XmlDocument();
-		doc.LoadXml(crypto.signxml1(Cfe, "CFE", cert, false));
+		doc.LoadXml(crypto.signxml1(Cfe, "CFE", Cert, false));
 		Assert.Equal("", crypto.gxTpr_Errmsg);
 		var signed = new SignedXml(doc);
 		signed.LoadXml((XmlElement)doc.DocumentElement.LastChild);
-		Assert.True(signed.CheckSignature(cert, true));
-		Assert.Equal(System.Convert.ToBase64String(cert.RawData), doc.GetElementsByTagName("X509Certificate", SignedXml.XmlDsigNamespaceUrl)[0].InnerText);
+		Assert.True(signed.CheckSignature(Cert, true));
+		Assert.Equal(System.Convert.ToBase64String(Cert.RawData), doc.GetElementsByTagName("X509Certificate", SignedXml.XmlDsigNamespaceUrl)[0].InnerText);
 	}
 
 	[Fact]
 	public void LeavesCertificateOutUnlessAsked()
 	{
-		Assert.DoesNotContain("X509Data", new SdtCryptoUtils(new GxContext()).signxml1(Cfe, "CFE", new X509Certificate2("cert.pfx", "test"), false));
+		Assert.DoesNotContain("X509Data", new SdtCryptoUtils(new GxContext()).signxml1(Cfe, "CFE", Cert, false));
 	}
 
 	[Theory]
@@ -44,7 +44,7 @@ public class Tests
 	public void FailuresReturnEmpty(bool withCertificate, string tag)
 	{
 		var crypto = new SdtCryptoUtils(new GxContext());
-		Assert.Equal("", crypto.signxml1(Cfe, tag, withCertificate ? new X509Certificate2("cert.pfx", "test") : null, false));
+		Assert.Equal("", crypto.signxml1(Cfe, tag, withCertificate ? Cert : null, false));
 		Assert.NotEqual("", crypto.gxTpr_Errmsg);
 	}
 }
